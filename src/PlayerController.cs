@@ -354,7 +354,7 @@ public class PlayerController : NetworkBehaviour
 				if (Physics.Raycast(transform.position + new Vector3(0,0,-3), transform.position - (transform.position + new Vector3(0,0,-3)), 6, wallLayer))
 					ChangeHealth(-100);
 			}
-			GetComponent<SphereCollider>().enabled = true;
+			if (playerHealth > 0) GetComponent<SphereCollider>().enabled = true;
 			playerSpeed = 3.5f;
 			if (isLocalPlayer)
 			{

@@ -110,7 +110,9 @@ public class scrNetworkManager : NetworkManager {
     
     public void SetStealth()
     {
-	for(int i = 0; i < playerCount; ++i)
+	// The host's own player (slot 0) goes last, so the host's view that its RpcCheckStealth sets
+	// is not overwritten by the server pass of a player who joined later.
+	for(int i = playerCount - 1; i >= 0; --i)
 	{
 	    playerObj[i].GetComponent<PlayerController>().SetServerStealth();
 	}
