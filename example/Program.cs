@@ -137,8 +137,11 @@ public static class Program
     {
         List<string> tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
         int frames = 1;
-        if (tokens.Count > 0 && int.TryParse(tokens[0], out frames)) tokens.RemoveAt(0);
-        else frames = 1;
+        if (tokens.Count > 0 && int.TryParse(tokens[0], out int count))
+        {
+            frames = count;
+            tokens.RemoveAt(0);
+        }
 
         HashSet<KeyCode> keys = new HashSet<KeyCode>();
         HashSet<int> clicks = new HashSet<int>();

@@ -37,6 +37,7 @@ namespace UnityEngine
             frames = 0;
             Input.held.Clear();
             Input.Clear();
+            Input.mousePosition = Vector3.zero;
             Physics.touching.Clear();
             NetworkServer.Reset();
         }

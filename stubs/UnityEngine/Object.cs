@@ -96,13 +96,10 @@ namespace UnityEngine
             return copy;
         }
 
-        // Runs the named message on every script of the object that has it, private ones too.
-        internal void Send(string message, object arg = null, bool enabledOnly = false)
+        // Runs the named message on every script of the object that has it, enabled or not.
+        internal void Send(string message, object arg)
         {
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-            {
-                if (!enabledOnly || b.enabled) b.Call(message, arg);
-            }
+            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList()) b.Call(message, arg);
         }
     }
 
