@@ -88,13 +88,13 @@ namespace UnityEngine
             go.transform.parent = null;
         }
 
-        static List<MonoBehaviour> Scripts() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        static MonoBehaviour[] Scripts() => Object.FindObjectsOfType<MonoBehaviour>();
 
         // One frame of 0.02 s.
         public static void Frame()
         {
             frames++;
-            foreach (MonoBehaviour b in Scripts().Where(b => b.enabled && !b.started).ToList())
+            foreach (MonoBehaviour b in Scripts().Where(b => b.enabled && !b.started))
             {
                 b.started = true;
                 b.Call("Start");
@@ -103,7 +103,7 @@ namespace UnityEngine
             Physics.Simulate();
             foreach (MonoBehaviour b in Scripts()) if (b.enabled && b.started) b.Call("Update");
             CallHooks();
-            foreach (GameObject go in doomed.ToList()) Kill(go);
+            foreach (GameObject go in doomed) Kill(go);
             doomed.Clear();
             if (pendingScene != null)
             {
@@ -117,7 +117,7 @@ namespace UnityEngine
         // A SyncVar whose value changed since the last frame has its hook called with the new value.
         static void CallHooks()
         {
-            foreach (NetworkBehaviour b in objects.SelectMany(o => o.components.OfType<NetworkBehaviour>()).ToList())
+            foreach (NetworkBehaviour b in Object.FindObjectsOfType<NetworkBehaviour>())
             {
                 foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {

@@ -40,7 +40,7 @@ namespace UnityEngine
         internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static List<Collider> Colliders() =>
-            Engine.objects.SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, -1);
@@ -70,7 +70,7 @@ namespace UnityEngine
         // stopped overlapping. A disabled or destroyed collider drops its pairs silently.
         internal static void Simulate()
         {
-            foreach (Rigidbody body in Engine.objects.SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.transform.position += body.velocity * Engine.Step;
             }
