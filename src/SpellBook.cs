@@ -249,7 +249,7 @@ public class SpellBook : NetworkBehaviour {
         if (Physics.Raycast(transform.position, dashDir, out hit, targetDist, wallLayer)) {
             targetDist = hit.distance;
         }
-        targetPos = (Vector2)transform.position + dashDir * (targetDist - 0.5f);
+        targetPos = (Vector2)transform.position + dashDir * Mathf.Max(targetDist - 0.5f, 0);
         PC.TeleportPlayer(targetPos);
         teleportTime = Time.time;
     }
@@ -267,7 +267,7 @@ public class SpellBook : NetworkBehaviour {
         if (Physics.Raycast(transform.position, dashDir, out hit, targetDist, wallLayer)) {
             targetDist = hit.distance;
         }
-        targetPos = (Vector2)transform.position + dashDir * (targetDist - 0.5f);
+        targetPos = (Vector2)transform.position + dashDir * Mathf.Max(targetDist - 0.5f, 0);
         PC.TeleportPlayer(targetPos);
         dashTime = Time.time;
     }

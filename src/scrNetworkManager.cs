@@ -63,9 +63,9 @@ public class scrNetworkManager : NetworkManager {
 
 	NetworkServer.AddPlayerForConnection(conn, playerObj[playerCount], playerControllerId);
 	
-	for (int i = 0; i == playerCount; ++i)
+	for (int i = 0; i <= playerCount; ++i)
 	{
-	    playerObj[playerCount].GetComponent<PlayerController>().RpcPlayerStart();
+	    playerObj[i].GetComponent<PlayerController>().RpcPlayerStart();
 	}
 	
 	// The count goes up only after setup, so playerCount is the new player's slot for the whole

@@ -99,6 +99,7 @@ namespace UnityEngine
 
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Clamp01(float value) => Math.Max(0, Math.Min(1, value));
+        public static float Max(float a, float b) => Math.Max(a, b);
     }
 
     public struct LayerMask
