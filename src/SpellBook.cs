@@ -92,74 +92,74 @@ public class SpellBook : NetworkBehaviour {
     [Command]
     public void CmdCastSkill(byte playerClass, byte skillNum, Vector2 targetPos, byte team) {
         switch (playerClass) {
-            case (byte)0:
+            case 0:
                 switch (skillNum) {
-                    case (byte)0:
+                    case 0:
                         SpawnBullet(targetPos, team);
                         break;
-                    case (byte)1:
+                    case 1:
                         SpawnBounce(targetPos, team);
                         break;
-                    case (byte)2:
+                    case 2:
                         SpawnGrenade(targetPos, team);
                         break;
-                    case (byte)3:
+                    case 3:
                         CastConsume();
                         break;
                 }
                 break;
-            case (byte)1:
+            case 1:
                 switch (skillNum) {
-                    case (byte)0:
+                    case 0:
                         SpawnBullet(targetPos, team);
                         break;
-                    case (byte)1:
+                    case 1:
                         SpawnSnipe(targetPos, team);
                         break;
-                    case (byte)2:
+                    case 2:
                         SpawnSurprise(transform.position, team);
                         break;
-                    case (byte)3:
+                    case 3:
                         CastTeleport(targetPos);
                         break;
                 }
                 break;
-            case (byte)2:
+            case 2:
                 switch (skillNum) {
-                    case (byte)0:
+                    case 0:
                         SpawnBullet(targetPos, team);
                         break;
-                    case (byte)1:
+                    case 1:
                         SpawnWhip(targetPos, team);
                         break;
-                    case (byte)2:
+                    case 2:
                         SpawnFlask(targetPos, team);
                         break;
-                    case (byte)3:
+                    case 3:
                         CastGhost();
                         break;
                 }
                 break;
-            case (byte)3:
+            case 3:
                 switch (skillNum) {
-                    case (byte)0:
+                    case 0:
                         if (PC.isStealth) {
                             SwitchStealth(false);
                             stealthTime = Time.time;
                         }
                         SpawnBullet(targetPos, team);
                         break;
-                    case (byte)1:
+                    case 1:
                         if (PC.isStealth) {
                             SwitchStealth(false);
                             stealthTime = Time.time;
                         }
                         SpawnSlash(targetPos, team);
                         break;
-                    case (byte)2:
+                    case 2:
                         CastStealth();
                         break;
-                    case (byte)3:
+                    case 3:
                         CastDash(targetPos);
                         break;
                 }
@@ -244,7 +244,7 @@ public class SpellBook : NetworkBehaviour {
             return;
         }
 
-        float targetDist = Vector2.Distance((Vector2)transform.position, targetPos);
+        float targetDist = Vector2.Distance(transform.position, targetPos);
         Vector2 dashDir = (targetPos - (Vector2)transform.position).normalized;
         if (Physics.Raycast(transform.position, dashDir, out hit, targetDist, wallLayer)) {
             targetDist = hit.distance;
@@ -259,7 +259,7 @@ public class SpellBook : NetworkBehaviour {
             return;
         }
 
-        float targetDist = Vector2.Distance((Vector2)transform.position, targetPos);
+        float targetDist = Vector2.Distance(transform.position, targetPos);
         if (targetDist > dashDistance) {
             targetDist = dashDistance;
         }

@@ -14,7 +14,7 @@ public class scrBounce : NetworkBehaviour {
             return; //only once
         }
         if (bounceDir != Vector2.zero) {
-            GetComponent<Rigidbody>().AddForce((Vector3)bounceDir * bounceSpeed);
+            GetComponent<Rigidbody>().AddForce(bounceDir * bounceSpeed);
             shot = true;
         }
     }

@@ -12,7 +12,7 @@ public class scrGrenade : NetworkBehaviour {
             return;
         }
         if ((Vector2)transform.position != grenadePos) {
-            transform.position = Vector3.MoveTowards(transform.position, (Vector3)grenadePos, grenadeSpeed * Time.deltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, grenadePos, grenadeSpeed * Time.deltaTime);
         } else if (boomTime == 0) {
             boomTime = Time.time;
             transform.localScale = new Vector3(1.7f, 1.7f, 1.7f);
