@@ -12,7 +12,7 @@ public class CameraFollow : MonoBehaviour {
 	private float lerpTime;
 	private Vector3 startPos;
 	private Vector3 endPos;
-	private float lerpSpeed = 0.3f; 
+	private float lerpDuration = 0.3f; 
 
 	void Update() {
 
@@ -35,8 +35,8 @@ public class CameraFollow : MonoBehaviour {
 		if(isLerping)
 		{
 			float timeSince = (Time.time - lerpTime);
-			// lerpSpeed is the duration in seconds: 0.15s elapsed gives 0.5.
-			float percentageComplete = timeSince / lerpSpeed;
+			// 0.15s elapsed gives 0.5.
+			float percentageComplete = timeSince / lerpDuration;
 
 			if(percentageComplete > 1.0f)
 				percentageComplete = 1;

@@ -11,10 +11,9 @@ public class PlayerSync : MonoBehaviour
     //Lerping Vars
     bool isLerping;
     /// <summary>
-    /// This is a duration in seconds, not a speed. After 0.03 s the body is halfway, 0.5 of the
-    /// way.
+    /// In seconds. After 0.03 s the body is halfway, 0.5 of the way.
     /// </summary>
-    float lerpSpeed = 0.06f;
+    float lerpDuration = 0.06f;
     float lerpTime;
     Vector2 startPos;
     Vector2 endPos;
@@ -66,8 +65,8 @@ public class PlayerSync : MonoBehaviour
     {
         if (isLerping && !isTeleporting)
         {
-            float distCovered = (Time.time - lerpTime);
-            float fracMove = distCovered / lerpSpeed;
+            float timeSince = (Time.time - lerpTime);
+            float fracMove = timeSince / lerpDuration;
 
             if (fracMove > 1)
             {
